@@ -42,7 +42,8 @@ namespace RSG.SourceControl.Perforce
         }
 
         /// <summary>
-        /// Runs a command on the files given: "sync" (nothing to fetch) and "edit".
+        /// Runs a command on the files given: "sync" (nothing to fetch), "edit" and
+        /// "revert" (the workspace copy stays as it is).
         /// </summary>
         public void Run(string Command, string[] Args)
         {
@@ -55,6 +56,9 @@ namespace RSG.SourceControl.Perforce
                     {
                         OpenedFiles.Add(Args[0]);
                     }
+                    break;
+                case "revert":
+                    OpenedFiles.Remove(Args[0]);
                     break;
                 default:
                     throw new NotSupportedException(String.Format("The command '{0}' is not supported.", Command));

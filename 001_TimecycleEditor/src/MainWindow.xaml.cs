@@ -520,6 +520,8 @@ namespace TimecycleEditor
             }
 
             System.Windows.Controls.Button button = (System.Windows.Controls.Button)sender;
+            TimecycleEditorModel.TimecycleFile tcfile = button.DataContext as TimecycleEditorModel.TimecycleFile;
+            tcfile.RevertEditing();
         }
 
         private void Requested_ActivateTimeSlice(object sender, RoutedEventArgs e)

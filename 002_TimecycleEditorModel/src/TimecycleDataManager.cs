@@ -288,6 +288,15 @@ namespace TimecycleEditorModel
         }
 
         /// <summary>
+        /// Reverts the file, giving up its checkout.
+        /// </summary>
+        public bool RevertFile(string TargetFilePath)
+        {
+            P4Connection.Run("revert", new string[]{ TargetFilePath });
+            return IsEditable(TargetFilePath);
+        }
+
+        /// <summary>
         /// Determines whether the specified file is editable.
         /// </summary>
         public bool IsEditable(string TargetFilePath)

@@ -146,6 +146,22 @@ namespace TimecycleEditorModel
             ParentDataManager.EditFile(SourceFilePath);
             RefreshEditState();
         }
+
+        /// <summary>
+        /// Reverts the unsaved values to their last saved ones and gives up the checkout.
+        /// </summary>
+        public void RevertEditing()
+        {
+            foreach (Entry Entry in EntryList)
+            {
+                foreach (EntryValue EntryValue in Entry.EntryValues)
+                {
+                    EntryValue.RevertValue();
+                }
+            }
+            ParentDataManager.RevertFile(SourceFilePath);
+            RefreshEditState();
+        }
         #endregion P4Editable Members
 
 
