@@ -192,10 +192,10 @@ namespace TimecycleEditor
         /// </summary>
         private void RefreshTimesliceTemplates()
         {
-            // Clearing and restoring the selector makes the list choose item templates again.
-            System.Windows.Controls.DataTemplateSelector currentDataTemplateSelector = this.TimeSliceListBox.ItemTemplateSelector;
-            this.TimeSliceListBox.ItemTemplateSelector = null;
-            this.TimeSliceListBox.ItemTemplateSelector = currentDataTemplateSelector;
+            // Clearing and restoring the template makes the list template its items again.
+            System.Windows.DataTemplate currentDataTemplate = this.TimeSliceListBox.ItemTemplate;
+            this.TimeSliceListBox.ItemTemplate = null;
+            this.TimeSliceListBox.ItemTemplate = currentDataTemplate;
         }
 
         /// <summary>
