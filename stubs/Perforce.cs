@@ -54,11 +54,11 @@ namespace RSG.SourceControl.Perforce
                 case "edit":
                     if (IsInWorkspace(Args[0]))
                     {
-                        OpenedFiles.Add(Args[0]);
+                        OpenedFiles.Add(Normalize(Args[0]));
                     }
                     break;
                 case "revert":
-                    OpenedFiles.Remove(Args[0]);
+                    OpenedFiles.Remove(Normalize(Args[0]));
                     break;
                 default:
                     throw new NotSupportedException(String.Format("The command '{0}' is not supported.", Command));
@@ -67,12 +67,20 @@ namespace RSG.SourceControl.Perforce
 
         internal bool IsOpened(string FilePath)
         {
-            return OpenedFiles.Contains(FilePath);
+            return OpenedFiles.Contains(Normalize(FilePath));
         }
 
         internal bool IsInWorkspace(string FilePath)
         {
-            return FilePath.StartsWith(WorkspaceRoot, StringComparison.OrdinalIgnoreCase) && File.Exists(FilePath);
+            return Normalize(FilePath).StartsWith(Normalize(WorkspaceRoot), StringComparison.OrdinalIgnoreCase) && File.Exists(FilePath);
+        }
+
+        /// <summary>
+        /// One separator for paths that mix backslashes and slashes.
+        /// </summary>
+        private static string Normalize(string FilePath)
+        {
+            return FilePath.Replace('\\', '/');
         }
     }
 
