@@ -123,10 +123,10 @@ namespace TimecycleEditorModel
         {
             // Fetch Delta Time ...
            int HourDelta = Math.Abs(PreviousTimeSlice.Hour - NextTimeSlice.Hour);
-           if (PreviousTimeSlice.Hour > NextTimeSlice.Hour)
+           if (PreviousTimeSlice.Hour >= NextTimeSlice.Hour)
            {
               // Wraps across midnight: previous 22, next 2 gives |20-24| = 4 hours. Equal hours
-              // give 0, so the division below would produce NaN or infinity.
+              // (a single active neighbour) go round the whole day, 24 hours.
               HourDelta = Math.Abs(HourDelta - 24);
            }
             
