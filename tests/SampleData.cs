@@ -42,5 +42,20 @@ namespace TimecycleEditor.Tests
         {
             return Manager.TimecycleFileList.Single(f => f.SourceFileName == Name);
         }
+
+        /// <summary>
+        /// Activates the slice at the hour as the window's Activate button does.
+        /// </summary>
+        public static void Activate(TimecycleDataManager Manager, int Hour)
+        {
+            TimeSlice slice = Manager.TimecycleConfigFile.TimeSlices[Hour];
+            TimeSlice fromTimeSlice = Manager.TimecycleConfigFile.GetPreviousActiveTimeSlice(slice);
+            TimeSlice toTimeSlice = Manager.TimecycleConfigFile.GetNextActiveTimeSlice(slice);
+            foreach (Entry entry in Manager.GetEditableEntryList())
+            {
+                entry.InterpolateSliceEntryValue(slice, fromTimeSlice, toTimeSlice);
+            }
+            slice.Active = true;
+        }
     }
 }
