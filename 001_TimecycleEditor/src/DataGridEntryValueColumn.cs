@@ -1,5 +1,7 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace TimecycleEditor
 {
@@ -18,7 +20,8 @@ namespace TimecycleEditor
         {
             ContentPresenter presenter = new ContentPresenter();
             presenter.ContentTemplate = CellTemplate;
-            presenter.Content = ((TimecycleEditorModel.Entry)dataItem).EntryValues[TargetHour];
+            // Bound through the row's entry, so a cell that shows another row follows it.
+            presenter.SetBinding(ContentPresenter.ContentProperty, new Binding(String.Format("EntryValues[{0}]", TargetHour)));
             return presenter;
         }
 
