@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -31,6 +32,29 @@ namespace TimecycleEditor.Tests
             Assert.Equal("", (string)samples[1].Attribute("uw_tc_mod"));
             Entry reloaded = SampleData.File(new TimecycleDataManager(), "MISC.XML").EntryList[0];
             Assert.Equal(new[] { 0.2, 0.35, 0.5, 0.95 }, new[] { 0, 3, 6, 12 }.Select(h => reloaded.EntryValues[h].Value));
+        }
+
+        [Fact]
+        public void LoadAndSaveKeepDotDecimalsUnderACommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string common = SampleData.Copy();
+                TimecycleDataManager manager = new TimecycleDataManager();
+                TimecycleFile misc = SampleData.File(manager, "MISC.XML");
+                Assert.Equal(0.5, misc.EntryList[0].EntryValues[6].Value);
+                misc.BeginEditing();
+
+                manager.SaveTimecycleData();
+
+                Assert.Contains("> 0.2000 0.5000 0.9000 0.6000<", File.ReadAllText(Path.Combine(common, "data", "timecycle", "MISC.xml")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -133,7 +133,7 @@ namespace TimecycleEditorModel
                                 }
 
                                 // Update our entry value for the current time of day
-                                Double CurrentWeatherValue = Double.Parse(AvailableEntryValues.Pop());
+                                Double CurrentWeatherValue = Double.Parse(AvailableEntryValues.Pop(), System.Globalization.CultureInfo.InvariantCulture);
                                 NewEntry.UpdateTimeSliceEntryValue(TimeSlice, CurrentWeatherValue);
                             }
                         }
@@ -180,10 +180,10 @@ namespace TimecycleEditorModel
                         {
                             if (TimeEntry.ParentTimeSlice.Active)
                             {
-                                // Each value has a leading space and four decimals, e.g. 0.5
-                                // becomes " 0.5000"; only active slices are written, matching the
-                                // order read on load.
-                                EntryValues.Append(String.Format(" {0:0.0000}", TimeEntry.Value));
+                                // Each value has a leading space and four decimals after a dot
+                                // in any culture, e.g. 0.5 becomes " 0.5000"; only active slices
+                                // are written, matching the order read on load.
+                                EntryValues.Append(String.Format(System.Globalization.CultureInfo.InvariantCulture, " {0:0.0000}", TimeEntry.Value));
                             }
                         }
                         XElement EntryXmlElement = new XElement(EntryValue.Name, EntryValues);
