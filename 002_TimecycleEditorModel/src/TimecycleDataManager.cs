@@ -281,7 +281,7 @@ namespace TimecycleEditorModel
             int LatestChangelistNumber = fileState.HeadChange;
             // The file is synced to its head change before the edit so that changes are made over
             // the latest version.
-            P4Connection.Run("sync", new string[]{TargetFilePath, LatestChangelistNumber.ToString()});
+            P4Connection.Run("sync", new string[]{ String.Format("{0}@{1}", TargetFilePath, LatestChangelistNumber) });
             P4Connection.Run("edit", new string[]{ TargetFilePath }); 
             // The result comes from the server's open state, not from the edit command's output.
             return IsEditable(TargetFilePath);
