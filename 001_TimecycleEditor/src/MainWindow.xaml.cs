@@ -459,13 +459,15 @@ namespace TimecycleEditor
             System.Windows.Controls.TextBox edittextbox = (System.Windows.Controls.TextBox)sender;
             try
             {
-                // Parses with the current culture. On failure _editValue keeps its previous value,
-                // and the OneWay binding is pushed back so the box shows the model's value again.
-                _editValue = double.Parse(edittextbox.Text);
+                // Parses with the culture the binding shows the value in. On failure the OneWay
+                // binding is pushed back so the box shows the model's value again, and _editValue
+                // takes that value.
+                _editValue = double.Parse(edittextbox.Text, edittextbox.Language.GetSpecificCulture());
             }
             catch
             {
                 edittextbox.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty).UpdateTarget();
+                _editValue = ((TimecycleEditorModel.EntryValue)edittextbox.DataContext).Value;
             }
         }
 
@@ -644,7 +646,7 @@ namespace TimecycleEditor
 
             foreach (TimecycleEditorModel.EntryValue ValueEntry in selectedEntries)
             {
-                ValueEntry.Value = 12d;
+                ValueEntry.Value = _editValue;
             }
 
         }
