@@ -698,7 +698,7 @@ namespace TimecycleEditor
             catch (TimecycleEditorModel.ToolsConfigurationException tce)
             {
                 Post_CriticalErrorMessage(
-                    String.Format("Tools configuration intialization failure. Check that your tools have been installed and completed successfully", tce.Message)
+                    String.Format("Tools configuration intialization failure. Check that your tools have been installed and completed successfully : {0}", tce.Message)
                     );
             }
         }
