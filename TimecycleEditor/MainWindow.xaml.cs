@@ -273,7 +273,7 @@ namespace TimecycleEditor
         
         /// <summary>
         /// Wires up the FilteredEditableEntryListView to the datagrid.
-        /// Set to the ActiveAttributeFilteredListView
+        /// Set to the ActiveFilteredAttributeView
         /// </summary>
         private void SetupFilteredEntryListView()
         {

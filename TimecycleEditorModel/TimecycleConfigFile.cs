@@ -44,7 +44,7 @@ namespace TimecycleEditorModel
         #endregion INotifyPropertyChanged Members
 
         /// <summary>
-        /// Create a new ConfigTimecycle
+        /// Create a new TimecycleConfigFile
         /// </summary>
         /// <param name="ParentDataManager">The parent timecycle datamanager owning this data</param>
         public TimecycleConfigFile(TimecycleDataManager ParentDataManager)

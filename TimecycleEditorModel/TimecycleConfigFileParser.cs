@@ -52,7 +52,7 @@ namespace TimecycleEditorModel
 
     #region File I/O
         /// <summary>
-        /// Used to parse a Time.xml file and return a TimecycleConfigurationFile.
+        /// Used to parse a Time.xml file and return a TimecycleConfigFile.
         /// </summary>
         public static TimecycleConfigFile Load(String ConfigDataFilePath, TimecycleDataManager ParentDataManager)
         {

@@ -130,17 +130,16 @@ namespace TimecycleEditorModel
                 }
 
                 // If any timecycle file is read only, everything is read only.
-                var ReadOnlyTimecycleFiles =
+                var EditableTimecycleFiles =
                     from
                         tc in TimecycleFileList
                     where
                         tc.Editable
                     select
                         tc;
-                // This query keeps the editable files, despite its name; all data is editable only
-                // when every file is. With no timecycle files the counts match, so only the config
-                // file decides.
-                if (ReadOnlyTimecycleFiles.Count() != TimecycleFileList.Count())
+                // All data is editable only when every file is. With no timecycle files the counts
+                // match, so only the config file decides.
+                if (EditableTimecycleFiles.Count() != TimecycleFileList.Count())
                 {
                     return false;
                 }

@@ -173,10 +173,10 @@ namespace TimecycleEditorModel
                     XElement RegionXmlElement = new XElement(REGION_ELEMENT);
                     RegionXmlElement.Add(new XAttribute("name", Region.Name));
 
-                    foreach (Entry EntryValue in Region.Entries)
+                    foreach (Entry Entry in Region.Entries)
                     {
                         StringBuilder EntryValues = new StringBuilder();
-                        foreach(TimecycleEditorModel.EntryValue TimeEntry in EntryValue.EntryValues)
+                        foreach(EntryValue TimeEntry in Entry.EntryValues)
                         {
                             if (TimeEntry.ParentTimeSlice.Active)
                             {
@@ -186,7 +186,7 @@ namespace TimecycleEditorModel
                                 EntryValues.Append(String.Format(System.Globalization.CultureInfo.InvariantCulture, " {0:0.0000}", TimeEntry.Value));
                             }
                         }
-                        XElement EntryXmlElement = new XElement(EntryValue.Name, EntryValues);
+                        XElement EntryXmlElement = new XElement(Entry.Name, EntryValues);
                         RegionXmlElement.Add(EntryXmlElement);
                     }
                     TimecycleXmlElement.Add(RegionXmlElement);
