@@ -134,8 +134,6 @@ namespace TimecycleEditor
 
             MainDataGrid.Columns.Add(DataGridRegionCol);
 
-            int Order = 0;
-
             // One column per slice, active or not. RefreshColumns hides the inactive ones.
             foreach (TimecycleEditorModel.TimeSlice ts in TimecycleDataModel.TimecycleConfigFile.TimeSlices)
             {
@@ -154,8 +152,6 @@ namespace TimecycleEditor
                 DataGridEntryColumn.CanUserResize = false;
 
                 this.MainDataGrid.Columns.Add(DataGridEntryColumn);
-
-                Order++;
             }
         }
 
@@ -705,12 +701,11 @@ namespace TimecycleEditor
 
         private void Post_CriticalErrorMessage(string ErrorMessage)
         {
-            string Message = ErrorMessage;
             string Caption = "Error";
             MessageBoxButton buttons = MessageBoxButton.OK;
             MessageBoxImage icon = MessageBoxImage.Error;
 
-            MessageBox.Show(Message, Caption, buttons, icon);
+            MessageBox.Show(ErrorMessage, Caption, buttons, icon);
 
 
             this.StatusVisibility = Visibility.Visible;

@@ -138,7 +138,7 @@ namespace TimecycleEditorModel
               // 0.75.
               InTime = Math.Abs(InTime - 24);
            }
-           double InDelta = (double)InTime / (double)HourDelta;
+           double InDelta = (double)InTime / HourDelta;
 
            // Fetch previous and next Values ...
            EntryValue PrevEntry = EntryValues[PreviousTimeSlice.Hour];

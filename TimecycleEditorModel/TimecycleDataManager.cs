@@ -79,10 +79,6 @@ namespace TimecycleEditorModel
 
             // Load in the other files that store straight timecycle data
             TimecycleFileList = new List<TimecycleFile>();
-            // This path is built but not used below; each file path is rebuilt in full inside the
-            // loop.
-            string timecyclePath = String.Format(@"{0}\data\timecycle", Configuration.Project.DefaultBranch.Common);
-
             foreach (string tcFileName in HARDCODED_TIMECYCLE_FILES)
             {
                 string timeCycleFilePath = String.Format(@"{0}\data\timecycle\{1}.xml", Configuration.Project.DefaultBranch.Common, tcFileName);
