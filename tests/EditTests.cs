@@ -5,7 +5,7 @@ using Xunit;
 namespace TimecycleEditor.Tests
 {
     /// <summary>
-    /// Edit (job 3) and revert (job 4) a timecycle file, and edit its values (job 5).
+    /// Edit and revert a timecycle file, and edit its values.
     /// </summary>
     [Collection("Configuration")]
     public class EditTests

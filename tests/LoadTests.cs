@@ -7,7 +7,7 @@ using Xunit;
 namespace TimecycleEditor.Tests
 {
     /// <summary>
-    /// Start (job 1): the data manager loads the configuration, time.xml and the timecycle files.
+    /// Start: the data manager loads the configuration, time.xml and the timecycle files.
     /// </summary>
     [Collection("Configuration")]
     public class LoadTests

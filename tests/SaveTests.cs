@@ -8,7 +8,7 @@ using Xunit;
 namespace TimecycleEditor.Tests
 {
     /// <summary>
-    /// Save (job 8), with a slice deactivated (job 7).
+    /// Save, with a slice deactivated.
     /// </summary>
     [Collection("Configuration")]
     public class SaveTests

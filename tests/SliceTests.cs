@@ -4,7 +4,7 @@ using Xunit;
 namespace TimecycleEditor.Tests
 {
     /// <summary>
-    /// Activate a time slice (job 6): its values come from the neighbouring active slices.
+    /// Activate a time slice: its values come from the neighbouring active slices.
     /// </summary>
     [Collection("Configuration")]
     public class SliceTests
